@@ -22,6 +22,7 @@ public class MainTests : IDisposable
     {
         Directory.CreateDirectory(Path.Combine(dir, "scripts"));
         Environment.CurrentDirectory = dir;
+        Game.TimeScale = 1f;
         player = Make(10f, 20f, 5f);
         player.Heading = 90f;
         Game.Player.Character = player;
