@@ -1,6 +1,5 @@
 // Stand-in for the game's script host (ScriptHookVDotNet v2 API): the game, its world and its people,
 // with what the example and the tests need to set a scene and read it back.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using GTA.Math;
