@@ -7,7 +7,7 @@ public partial class Main
         // Settings
         bool IsRandom;
         bool IsSlowMotion;
-        int IsSlap;
+        int Slap;
         int randomSlapChance;
 
         // IniFile

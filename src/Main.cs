@@ -12,7 +12,7 @@ public partial class Main : Script
             // Defaults are assigned here and then replaced by the settings file values read below.
             IsRandom = false;
             IsSlowMotion = false;
-            IsSlap = 1;
+            Slap = 1;
 
             // IniFile
             IniSettings = ScriptSettings.Load("scripts\\BitchSlap.ini");
@@ -27,7 +27,7 @@ public partial class Main : Script
             Interval = 1;
             // Slap chooses the fixed variant: 1 is the front slap and 2 the backslap; the default
             // is 1 if the key is absent.
-            IsSlap = IniSettings.GetValue<int>("Settings", "Slap", 1);
+            Slap = IniSettings.GetValue<int>("Settings", "Slap", 1);
             IsSlowMotion = IniSettings.GetValue<bool>("Settings", "IsSlowMotion", false);
             // When IsRandom is true it overrides the Slap setting, and each press picks between
             // the two variants.
@@ -187,7 +187,7 @@ public partial class Main : Script
                         }
                     }
                     // Slap Only
-                    if (IsRandom == false && IsSlap == 1)
+                    if (IsRandom == false && Slap == 1)
                     {
                         if (!closestPed.IsInVehicle() && (!Game.Player.Character.IsSprinting && closestPed.IsAlive) && IsSlowMotion == false)
                         {
@@ -233,7 +233,7 @@ public partial class Main : Script
                     }
                     // Slap value 2 selects the backslap with the same timing, slow motion handling
                     // and cleanup as value 1.
-                    if (IsRandom == false && IsSlap == 2)
+                    if (IsRandom == false && Slap == 2)
                     {
                         if (!closestPed.IsInVehicle() && (!Game.Player.Character.IsSprinting && closestPed.IsAlive) && IsSlowMotion == false)
                         {
